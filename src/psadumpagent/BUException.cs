@@ -1,0 +1,11 @@
+using System;
+
+namespace psadumpagent
+{
+    public class BUException : Exception
+    {
+        public BUException(string message) : base(message)
+        {
+        }
+    }
+}
