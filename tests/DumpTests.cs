@@ -1,6 +1,10 @@
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
+using psadumpagent;
+using psadumpschema;
 using Xunit;
 
 namespace Tests
@@ -21,7 +25,20 @@ namespace Tests
             return scope.XPathSelectElements(xpath).Select(element => element.Value).ToArray();
         }
 
-        private XElement Webspace => m_dump.XPathSelectElement("/dump/webspaces/Domain[name='example.test']");
+        private static string[] Descriptions(XNode scope)
+        {
+            return scope.XPathSelectElements("preferences/descriptions/description/Description")
+                .Select(d => d.Attribute("objectName").Value + "/" + d.Attribute("objectType").Value + "/" + d.Value).ToArray();
+        }
+
+        private static XElement WebspaceOf(XDocument dump)
+        {
+            return dump.XPathSelectElement("/dump/webspaces/Domain[name='example.test']");
+        }
+
+        private XElement Webspace => WebspaceOf(m_dump);
+
+        private XElement Site(string name) => Webspace.XPathSelectElement($"phosting/sites/site/Site[name='{name}']");
 
         [Fact]
         public void Start_WritesDumpOfVersion12WithServerResellerAndWebspaceWithSite()
@@ -30,6 +47,59 @@ namespace Tests
             Assert.NotNull(m_dump.XPathSelectElement("/dump/server"));
             Assert.Equal(new[] { "res1" }, Values(m_dump, "/dump/resellers/Reseller/name"));
             Assert.Equal(new[] { "shop.example.test", "blog.example.test" }, Values(Webspace, "phosting/sites/site/Site/name"));
+        }
+
+        [Fact]
+        public void Server_CarriesEmbeddedDataRestrictedDomainsAdminDescriptionsAndMailSettings()
+        {
+            XElement server = m_dump.XPathSelectElement("/dump/server");
+            Assert.Equal(new[] { "server data" }, Values(server, "embeddedData/data/note"));
+            Assert.Equal(new[] { "bad.test", "worse.test" }, Values(server, "restrictedDomains/restrictedDomain/RestrictedDomain/name"));
+            Assert.Null(server.Element("iisAppPoolGlobalSettings"));
+            Assert.Equal(new[] { "outgoing_messages_enable", "outgoing_messages_mbox_limit" },
+                server.XPathSelectElements("mailSettings/outgoingMessages/NameValueElement").Select(e => e.Attribute("name").Value).OrderBy(n => n));
+            string[] descriptions = Descriptions(m_dump.XPathSelectElement("/dump/admin"));
+            Assert.Equal(8, descriptions.Length);
+            Assert.Contains("example.test/domain/admin note", descriptions);
+            Assert.Contains("blog.example.test/domain/", descriptions);
+            Assert.Contains("res1/reseller/reseller one", descriptions);
+            Assert.Contains("cli3/client/direct client", descriptions);
+        }
+
+        [Fact]
+        public void Server_OfPanelOlderThan11_6_2_GetsEmbeddedDataButNoRestrictedDomainsNorDescriptions()
+        {
+            DumpFixture.Execute(DumpFixture.ConnectionString, "UPDATE misc SET val = '11.6.1' WHERE param = 'version'");
+            try
+            {
+                XDocument dump = m_fixture.Dump().Xml;
+                Assert.Equal(new[] { "server data" }, Values(dump, "/dump/server/embeddedData/data/note"));
+                Assert.Null(dump.XPathSelectElement("/dump/server/restrictedDomains"));
+                Assert.Null(dump.XPathSelectElement("/dump/admin/preferences/descriptions"));
+            }
+            finally
+            {
+                DumpFixture.Execute(DumpFixture.ConnectionString, "UPDATE misc SET val = '12.0.18' WHERE param = 'version'");
+            }
+        }
+
+        [Fact]
+        public void DatabaseServers_CarryTheirParameters_EmptyWithoutASet()
+        {
+            Assert.Equal(new[] { "server_version=10.11", "admin_login=dba" },
+                m_dump.XPathSelectElements("/dump/server/dbServers/DbServer[id='1']/parameters/NameValueElement")
+                    .Select(e => e.Attribute("name").Value + "=" + e.Value));
+            Assert.Empty(m_dump.XPathSelectElement("/dump/server/dbServers/DbServer[id='2']/parameters").Elements());
+        }
+
+        [Fact]
+        public void Reseller_DescribesItsClientsAndItsOwnAndItsClientsDomains()
+        {
+            XElement reseller = m_dump.XPathSelectElement("/dump/resellers/Reseller");
+            Assert.Equal(new[] { "cli1", "cli2" }, Values(reseller, "clients/string"));
+            Assert.Equal(new[] { "res.test", "one.test", "two.test" }, Values(reseller, "domains/string"));
+            Assert.Equal(new[] { "cli1/client/client one", "cli2/client/client two", "res.test/domain/own domain",
+                "one.test/domain/domain of cli1", "two.test/domain/domain of cli2" }, Descriptions(reseller));
         }
     }
 }
