@@ -101,5 +101,58 @@ namespace Tests
             Assert.Equal(new[] { "cli1/client/client one", "cli2/client/client two", "res.test/domain/own domain",
                 "one.test/domain/domain of cli1", "two.test/domain/domain of cli2" }, Descriptions(reseller));
         }
+
+        [Fact]
+        public void Webspace_CarriesDescriptionAndItsSubscriptionAndBoundWordPressInstances()
+        {
+            Assert.Equal(new[] { "main webspace" }, Values(Webspace, "preferences/descriptions/description/Description"));
+            Assert.Equal(new[] { "/httpdocs/unbound" }, Values(Webspace, "wpInstances/wordPressInstance/WpInstance/path"));
+            Assert.Equal(new[] { "/httpdocs/main", "1", "6.3" },
+                Webspace.XPathSelectElement("phosting/wpInstances/wordPressInstance").Elements().Single().Elements().Select(e => e.Value));
+        }
+
+        [Fact]
+        public void Webspace_MissingFromDomains_EndsWithBUException()
+        {
+            var env = new psa120dumpagent.PsaDumpEnv(new DumpParams(DumpFixture.ConnectionString, m_fixture.Root, m_fixture.Vhosts));
+            var agent = new psa120dumpagent.PsaDumpAgent(env, new FileNameStructureCreator(m_fixture.Root));
+            var missing = new Domain { id = "99", name = "missing.test", ascName = "missing.test" };
+            Assert.Throws<BUException>(() => new psa120dumpagent.DomainDumpObject(agent, null, missing).dump());
+        }
+
+        [Fact]
+        public void MailSystem_CarriesLimitsAndMailUsersTheirDescriptionLimitsGuidAndCpAccessDefault()
+        {
+            XElement mail = Webspace.Element("mailsystem");
+            Assert.Equal(new[] { "200" }, Values(mail, "preferences/outgoingMessages/NameValueElement"));
+            XElement info = mail.XPathSelectElement("mailuser/MailUser[name='info']");
+            Assert.Equal(new[] { "info box" }, Values(info, "preferences/descriptions/description/Description"));
+            Assert.Equal(new[] { "outgoing_messages_mbox_limit" },
+                info.XPathSelectElements("preferences/outgoingMessages/NameValueElement").Select(e => e.Attribute("name").Value));
+            Assert.Equal("uuid-info", info.Element("userGuid").Value);
+            Assert.Equal("true", info.Element("cpAccessDefault").Value);
+            XElement sales = mail.XPathSelectElement("mailuser/MailUser[name='sales']");
+            Assert.Equal("uuid-sales", sales.Element("userGuid").Value);
+            Assert.Null(sales.Element("cpAccessDefault"));
+        }
+
+        [Fact]
+        public void MailUser_InMigrationMode_GetsNoCpAccessDefault()
+        {
+            XElement info = WebspaceOf(m_fixture.Dump(migration: true).Xml).XPathSelectElement("mailsystem/mailuser/MailUser[name='info']");
+            Assert.Equal("uuid-info", info.Element("userGuid").Value);
+            Assert.Null(info.Element("cpAccessDefault"));
+        }
+
+        [Fact]
+        public void Site_CarriesDescriptionWordPressInstancesDynamicIpSecurityAndMailLimits()
+        {
+            XElement shop = Site("shop.example.test");
+            Assert.Equal(new[] { "shop site" }, Values(shop, "preferences/descriptions/description/Description"));
+            Assert.Equal(new[] { "/shop/wp" }, Values(shop, "phosting/wpInstances/wordPressInstance/WpInstance/path"));
+            Assert.Equal(new[] { "true", "100", "false", "50", "10" }, Values(shop, "phosting/dynamicIpSecurity/*"));
+            Assert.Equal(new[] { "20" }, Values(shop, "mailsystem/preferences/outgoingMessages/NameValueElement"));
+            Assert.Null(Site("blog.example.test").XPathSelectElement("phosting/dynamicIpSecurity"));
+        }
     }
 }
