@@ -145,6 +145,27 @@ namespace Tests
         }
 
         [Fact]
+        public void DatabaseUsers_CarryRemoteAccessRulesAndAclHosts()
+        {
+            XElement User(string name) => Webspace.XPathSelectElement($"databases//DbUser[name='{name}']");
+            Assert.Equal(new[] { "allow", "192.0.2.10", "255.255.255.0" }, Values(User("u_one"), "remoteAccessRules/RuleItem/*"));
+            Assert.Equal(new[] { "localhost", "%.example.test" }, Values(User("u_one"), "acl/string"));
+            Assert.Empty(User("u_two").Element("remoteAccessRules").Elements());
+            Assert.Empty(User("u_two").Element("acl").Elements());
+            Assert.Equal(new[] { "deny", "198.51.100.7", "255.255.255.255" }, Values(User("u_free"), "remoteAccessRules/RuleItem/*"));
+            Assert.Equal(new[] { "db.example.test" }, Values(User("u_free"), "acl/string"));
+            Assert.Equal(new[] { "app.example.test" }, Values(Webspace, "phosting/applications//DbUser[id='7']/acl/string"));
+            Assert.Equal(new[] { "shop-app.example.test" }, Values(Site("shop.example.test"), "phosting/applications//DbUser[id='8']/acl/string"));
+        }
+
+        [Fact]
+        public void DatabaseUser_WithAFailingRule_WarnsForThatUserOnly()
+        {
+            Assert.Null(Webspace.XPathSelectElement("databases//DbUser[name='u_bad']/remoteAccessRules"));
+            Assert.Equal(new[] { "Cannot backup remote access rules for user 'u_bad': Unknown access type 'bogus'" }, m_fixture.Default.Env.Warnings);
+        }
+
+        [Fact]
         public void Site_CarriesDescriptionWordPressInstancesDynamicIpSecurityAndMailLimits()
         {
             XElement shop = Site("shop.example.test");
@@ -153,6 +174,14 @@ namespace Tests
             Assert.Equal(new[] { "true", "100", "false", "50", "10" }, Values(shop, "phosting/dynamicIpSecurity/*"));
             Assert.Equal(new[] { "20" }, Values(shop, "mailsystem/preferences/outgoingMessages/NameValueElement"));
             Assert.Null(Site("blog.example.test").XPathSelectElement("phosting/dynamicIpSecurity"));
+        }
+
+        [Fact]
+        public void Application_WithApsResourceId_CarriesItsLinkedWordPressInstance()
+        {
+            Assert.Equal(new[] { "/httpdocs/aps", "0", "6.1" }, Values(Webspace, "phosting/applications/sappInstalled/SappInstalled[name='wordpress']/wordPressInstance/*"));
+            Assert.Null(m_dump.XPathSelectElement("//SappInstalled[name='shop']/wordPressInstance"));
+            Assert.Null(m_dump.XPathSelectElement("//SappInstalled[name='unlinked']/wordPressInstance"));
         }
     }
 }

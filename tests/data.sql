@@ -44,7 +44,8 @@ INSERT INTO embedded_data VALUES ('server', '0', '<data><note>server data</note>
 
 INSERT INTO sapp_instances VALUES
     (1, 1, '<sapp-installed><name>wordpress</name><aps-resource-id>res-1</aps-resource-id><database id="5" name="wp_db"><dbuser id="7" name="wp_user"/></database></sapp-installed>'),
-    (2, 2, '<sapp-installed><name>shop</name><database id="6" name="shop_db"><dbuser id="8" name="shop_user"/></database></sapp-installed>');
+    (2, 2, '<sapp-installed><name>shop</name><database id="6" name="shop_db"><dbuser id="8" name="shop_user"/></database></sapp-installed>'),
+    (3, 3, '<sapp-installed><name>unlinked</name><aps-resource-id>res-2</aps-resource-id></sapp-installed>');
 INSERT INTO smb_apsInstances VALUES (1, 'res-1');
 
 INSERT INTO Subscriptions VALUES (1, 1, 'domain');
