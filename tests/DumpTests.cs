@@ -183,5 +183,29 @@ namespace Tests
             Assert.Null(m_dump.XPathSelectElement("//SappInstalled[name='shop']/wordPressInstance"));
             Assert.Null(m_dump.XPathSelectElement("//SappInstalled[name='unlinked']/wordPressInstance"));
         }
+
+        [Fact]
+        public void VhostContent_IsArchivedWithoutExcludedNames_ErrorDocsApart()
+        {
+            string[] Entries(string xpath)
+            {
+                using ZipArchive zip = ZipFile.OpenRead(Path.Combine(m_fixture.Default.Directory, Webspace.XPathSelectElement(xpath).Value));
+                return zip.Entries.Select(entry => entry.FullName).ToArray();
+            }
+            Assert.Equal(new[] { "httpdocs/index.html" }, Entries("phosting/content/Cid[type='vhosts']/file"));
+            Assert.Equal(new[] { "404.html" }, Entries("phosting/content/Cid[type='error_docs']/file"));
+            Assert.Equal(new[] { "vhosts" }, Values(Site("blog.example.test"), "phosting/content/Cid/type"));
+        }
+
+        [Fact]
+        public void VhostContent_InDeferredMode_IsRegisteredByPathAndNotPacked()
+        {
+            DumpFixture.Result result = m_fixture.Dump(deferred: true);
+            XElement webspace = WebspaceOf(result.Xml);
+            string vhost = Path.Combine(m_fixture.Vhosts, "example.test");
+            Assert.Equal(new[] { vhost, Path.Combine(vhost, "error_docs") }, Values(webspace, "phosting/content/Cid/path"));
+            Assert.Empty(webspace.XPathSelectElements("phosting/content/Cid/file"));
+            Assert.Empty(Directory.GetFiles(result.Directory, "*.zip"));
+        }
     }
 }
