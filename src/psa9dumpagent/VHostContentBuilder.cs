@@ -49,16 +49,21 @@ namespace psa9dumpagent
             string[] includes, string[] excludes, string user, string password)
         {
             m_dumpEnv.addDebug(string.Format("Pack '{0}' as user '{1}'", path, user));
-            string[] files = Directory.GetFiles(path, "*", SearchOption.AllDirectories);
             string archivePath = m_fsCreator.getContentPath(contentName);
             using (ZipArchive archive = ZipFile.Open(archivePath, ZipArchiveMode.Create))
             {
-                foreach (string file in files)
+                // Top-level names are filtered before descending, so excluded trees are not walked.
+                foreach (string entry in Directory.EnumerateFileSystemEntries(path))
                 {
-                    string relativePath = Path.GetRelativePath(path, file);
-                    string topName = relativePath.Split(Path.DirectorySeparatorChar)[0];
-                    if ((includes == null || includes.Contains(topName)) && (excludes == null || !excludes.Contains(topName)))
-                        archive.CreateEntryFromFile(file, relativePath);
+                    string topName = Path.GetFileName(entry);
+                    if ((includes != null && !includes.Contains(topName)) || (excludes != null && excludes.Contains(topName)))
+                        continue;
+                    IEnumerable<string> files = Directory.Exists(entry)
+                        ? Directory.EnumerateFiles(entry, "*", SearchOption.AllDirectories) : new[] { entry };
+                    foreach (string file in files)
+                    {
+                        archive.CreateEntryFromFile(file, Path.GetRelativePath(path, file));
+                    }
                 }
             }
             owner.content.Add(new Cid { type = type, path = path, file = Path.GetFileName(archivePath) });
