@@ -224,9 +224,9 @@ namespace psa120dumpagent
 
         protected virtual List<WpInstance> dumpDomainWpInstances(string webspaceId, string domainId)
         {
-            // The casts assume the agent is a Psa9DumpAgent using this namespace's DumpersFactory;
-            // any other factory throws InvalidCastException.
-            var wordpressDumper = ((DumpersFactory)((Psa9DumpAgent)DumpAgent).DumpersFactory).CreateWordpressDumper();
+            // The cast assumes the agent uses this namespace's DumpersFactory; any other factory
+            // throws InvalidCastException.
+            var wordpressDumper = ((DumpersFactory)DumpAgent.DumpersFactory).CreateWordpressDumper();
             return wordpressDumper.dumpDomainWpInstances(webspaceId, domainId);
         }
 

@@ -49,7 +49,7 @@ namespace psa120dumpagent
             base.dumpPhosting();
 
             var pHosting = Domain.phosting;
-            List<WpInstance> wpInstances = this.dumpDomainWpInstances(((Site)m_webspace).id, Domain.id);
+            List<WpInstance> wpInstances = this.dumpDomainWpInstances(m_webspace.id, Domain.id);
             // The element is created only when instances exist, so sites without WordPress get no
             // empty node.
             if (wpInstances.Count > 0)
@@ -61,7 +61,7 @@ namespace psa120dumpagent
 
         protected virtual List<WpInstance> dumpDomainWpInstances(string webspaceId, string domainId)
         {
-            WordpressDumper wpDumper = ((DumpersFactory)(object)DumpAgent.DumpersFactory).CreateWordpressDumper();
+            WordpressDumper wpDumper = ((DumpersFactory)DumpAgent.DumpersFactory).CreateWordpressDumper();
             return wpDumper.dumpDomainWpInstances(webspaceId, domainId);
         }
 
