@@ -26,8 +26,7 @@ namespace psa120dumpagent
                 return sappInstalled;
             }
 
-            string resoureceId = resourceIdNavigator.ToString();
-            sappInstalled.wordPressInstance = dumpWpInstance(resoureceId);
+            sappInstalled.wordPressInstance = dumpWpInstance(resourceIdNavigator.ToString());
 
             return sappInstalled;
         }

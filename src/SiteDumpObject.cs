@@ -36,11 +36,9 @@ namespace psa120dumpagent
                    throw new BUException(
                        $"Could not found domain '{Domain.ascName}' in the database!");
 
-                var description = new Description(rs["description"]);
-                var descriptionList = new List<Description> {description};
                 // The stored value is wrapped as a single-item list because the schema holds
                 // descriptions as a collection.
-                Domain.preferences.descriptions = new Descriptions {description = descriptionList};
+                Domain.preferences.descriptions = new Descriptions {description = new List<Description> {new Description(rs["description"])}};
             }
         }
 

@@ -60,9 +60,8 @@ namespace psa120dumpagent
 
                 if (phosting.errdocs != null && phosting.errdocs.Value)
                 {
-                    string pathErrDocs = Path.Combine(vhostPath, "error_docs");
                     AddDirectoryToContent(
-                            phosting, CidType.error_docs, pathErrDocs, phosting, "error_docs", null, null, user, password);
+                            phosting, CidType.error_docs, Path.Combine(vhostPath, "error_docs"), phosting, "error_docs", null, null, user, password);
                 }
             }
         }
