@@ -5,7 +5,6 @@ using psa9dumpagent;
 using psadumpagent;
 using psadumpschema;
 using psadumpschema.Types;
-using apsa = psa100dumpagent;
 using System.Collections.Generic;
 
 namespace psa120dumpagent
@@ -18,7 +17,7 @@ namespace psa120dumpagent
     {
         public SiteDumpObject(
             Psa9DumpAgent dumpAgent, object owner, Site site, Domain webspace, 
-            apsa::SiteAppDumpObject webspaceSiteApps):
+            psa100dumpagent.SiteAppDumpObject webspaceSiteApps):
             base(dumpAgent, owner, site, webspace, webspaceSiteApps)
         {}
 

@@ -1,14 +1,11 @@
 using System;
 using System.IO;
-using apsabu = psabackupcommon;
 using psadumpschema;
 using psadumpschema.Types;
 using psadumpagent;
 using psa101dumpagent;
 using psa9dumpagent;
 using psa111dumpagent;
-
-using apsa = PsaFactory.Psafactory;
 
 namespace psa120dumpagent
 {
@@ -66,7 +63,6 @@ namespace psa120dumpagent
             }
         }
 
-        #region Private
         protected override string[] getDomainVhostExcludes()
         {
             // These names are skipped inside the vhost; "error_docs" is collected separately.
@@ -82,11 +78,9 @@ namespace psa120dumpagent
                 user = sysUser.name;
                 password = 
                     sysUser.password.type.Value == PasswordType.encrypted ?
-                        apsa.psa.DecryptPassword(sysUser.password.Value) :
+                        PsaFactory.Psafactory.psa.DecryptPassword(sysUser.password.Value) :
                         sysUser.password.Value;
             }
         }
-
-        #endregion
     }
 }

@@ -23,9 +23,9 @@ namespace psa120dumpagent.Dumpers
             return dbUsers;
         }
 
-        public override List<psadumpschema.DbUser> DumpDbUsers(Site Domain)
+        public override List<psadumpschema.DbUser> DumpDbUsers(Site domain)
         {
-            List<psadumpschema.DbUser> dbUsers = base.DumpDbUsers(Domain);
+            List<psadumpschema.DbUser> dbUsers = base.DumpDbUsers(domain);
             // Database id 0 selects users not tied to a specific database.
             dumpRemoteAccessRules(dbUsers, 0);
             return dbUsers;
